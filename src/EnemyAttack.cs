@@ -11,7 +11,7 @@ public class EnemyAttack : MonoBehaviour
         {
             Debug.Log("PlayerHit");
             // El enemigo daña al player
-            collider.gameObject.GetComponent<PlayerController>().health -= 0f;
+            collider.gameObject.GetComponent<PlayerController>().health -= 1f;
         }
     }
 }

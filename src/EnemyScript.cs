@@ -126,8 +126,8 @@ public class EnemyScript : MonoBehaviour
         if (!transformed)
         {
             animator.SetBool("walking", false);
-            // Moves only one step toward the start; the patrol branch in Update handles the rest.
-            transform.position = Vector3.MoveTowards(transform.position, originalPosition, speed * Time.deltaTime);
+            // Back to its start, where the patrol branch in Update takes over.
+            transform.position = originalPosition;
         }
     }
 }

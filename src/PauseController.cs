@@ -59,7 +59,7 @@ public class PauseController : MonoBehaviour
 
     public void BackToMenu()
     {
-        // timeScale is not reset here; it stays 0 if the menu is loaded while paused.
+        Time.timeScale = 1;
         SceneManager.LoadScene("MainMenu");
     }
 

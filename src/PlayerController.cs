@@ -61,7 +61,8 @@ public class PlayerController : MonoBehaviour
         moveAction.canceled -= MoveAction;
         dashAction.performed -= DashAction;
         dashAction.canceled -= DashAction;
-        // The SwitchWorld handler is not removed here, unlike the others.
+        invertAction.performed -= InvertAction;
+        invertAction.canceled -= InvertAction;
         attackAction.performed -= AttackAction;
         attackAction.canceled -= AttackAction;
     }
