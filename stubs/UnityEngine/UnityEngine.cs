@@ -65,9 +65,7 @@ namespace UnityEngine
         // Calls the method, public or not, on each behaviour of this object.
         public void SendMessage(string methodName, object value = null)
         {
-            var received = false;
-            foreach (var behaviour in components.OfType<MonoBehaviour>().ToList()) received |= Engine.Call(behaviour, methodName, value);
-            if (!received) Debug.Log($"SendMessage {methodName} has no receiver!");
+            if (!Engine.Send(this, methodName, value)) Debug.Log($"SendMessage {methodName} has no receiver!");
         }
     }
 
@@ -270,10 +268,13 @@ namespace UnityEngine
             contact.live = live;
         }
 
-        static void Send(GameObject g, string message, object value)
+        // Calls the method on each behaviour of a live object; false when none has it.
+        internal static bool Send(GameObject g, string method, object value)
         {
-            if (g == null) return;
-            foreach (var behaviour in g.components.OfType<MonoBehaviour>().ToList()) Call(behaviour, message, value);
+            var received = false;
+            if (g != null)
+                foreach (var behaviour in g.components.OfType<MonoBehaviour>().ToList()) received |= Call(behaviour, method, value);
+            return received;
         }
 
         internal static bool Call(Component c, string method, object value = null)
