@@ -126,7 +126,8 @@ public class EnemyScript : MonoBehaviour
         if (!transformed)
         {
             animator.SetBool("walking", false);
-            // Back to its start, where the patrol branch in Update takes over.
+            // Back to its start with no waits left over, where the patrol branch in Update takes over.
+            StopAllCoroutines();
             transform.position = originalPosition;
         }
     }

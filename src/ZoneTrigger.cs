@@ -22,10 +22,8 @@ public class ZoneTrigger : MonoBehaviour
                 {
                     foreach (var o in collider.gameObject.GetComponent<PlayerController>().invertObject.GetComponent<InvertScript>().enemies)
                     {
-                        if (o != null)
+                        if (o != null && o.isFromDarkWorld)
                         {
-                            // Transforms every enemy in the list, of either world, not just those
-                            // inside this zone.
                             o.TransformEnemy(true);
                         }
                     }
@@ -39,7 +37,7 @@ public class ZoneTrigger : MonoBehaviour
                 {
                     foreach (var o in collider.gameObject.GetComponent<PlayerController>().invertObject.GetComponent<InvertScript>().enemies)
                     {
-                        if (o != null)
+                        if (o != null && !o.isFromDarkWorld)
                         {
                             o.TransformEnemy(true);
                         }

@@ -138,13 +138,13 @@ public class JobTests
         Do("click StartGame", "wait 1", "press Attack");
         Assert.True(Player.animator.GetBool("attacking"));
         Assert.Equal("sfx_swing", Player.GetComponent<AudioSource>().clip.name);
-        Do("touch Player LightZone", "touch PlayerAttack DarkEnemy", "part PlayerAttack DarkEnemy");
-        Assert.NotNull(Find("DarkEnemy"));
-        Do("event PlayerSprite EnableAttackCollider", "touch PlayerAttack DarkEnemy");
-        Assert.Null(Find("DarkEnemy"));
-        Assert.Contains("EnemyHit", log.ToString());
-        Do("part Player LightZone", "touch PlayerAttack LightEnemy");
+        Do("touch Player LightZone", "touch PlayerAttack LightEnemy", "part PlayerAttack LightEnemy");
         Assert.NotNull(Find("LightEnemy"));
+        Do("event PlayerSprite EnableAttackCollider", "touch PlayerAttack LightEnemy");
+        Assert.Null(Find("LightEnemy"));
+        Assert.Contains("EnemyHit", log.ToString());
+        Do("touch PlayerAttack DarkEnemy");
+        Assert.NotNull(Find("DarkEnemy"));
         Do("event PlayerSprite DisableAttackCollider");
         Assert.False(Player.boxColliderAttack.enabled);
     }
@@ -170,11 +170,11 @@ public class JobTests
         Assert.True(invert.SourceA.volume > 0.95f && invert.SourceB.volume < 0.05f);
         Do("part Player DarkZone", "touch Player LightZone", "press SwitchWorld");
         Assert.False(Enemy("LightEnemy").transformed);
-        Assert.True(Enemy("DarkEnemy").transformed);
+        Assert.False(Enemy("DarkEnemy").transformed);
     }
 
     [Fact]
-    public void ZonesTurnEveryEnemyInTheirWorldAndLeavingCalmsThem()
+    public void ZonesTurnTheEnemiesOfTheirWorldAndLeavingCalmsThem()
     {
         Do("click StartGame", "touch DarkEnemy DarkZone");
         Assert.False(Player.zoneDarkActivated);
@@ -183,12 +183,19 @@ public class JobTests
         Assert.False(Enemy("DarkEnemy").transformed);
         Do("part Player DarkZone", "touch Player LightZone", "wait 60");
         Assert.True(Player.zoneLightActivated);
-        Assert.True(Enemy("DarkEnemy").transformed && Enemy("LightEnemy").transformed);
-        Assert.True(Enemy("DarkEnemy").transform.position.x < 10);
+        Assert.True(Enemy("LightEnemy").transformed);
+        Assert.False(Enemy("DarkEnemy").transformed);
+        Assert.True(Enemy("LightEnemy").transform.position.x < 20);
         Do("part Player LightZone");
         Assert.False(Player.zoneDarkActivated || Player.zoneLightActivated);
-        Assert.False(Enemy("DarkEnemy").transformed || Enemy("LightEnemy").transformed);
-        Assert.Equal(10, Enemy("DarkEnemy").transform.position.x);
+        Assert.False(Enemy("LightEnemy").transformed);
+        Assert.Equal(20, Enemy("LightEnemy").transform.position.x);
+        // Left while its patrol waits still run: it patrols again all the same.
+        Do("wait 100", "touch Player LightZone", "wait 60", "part Player LightZone", "wait 200");
+        Assert.Equal(25, Enemy("LightEnemy").transform.position.x);
+        Do("press SwitchWorld", "touch Player DarkZone");
+        Assert.True(Enemy("DarkEnemy").transformed);
+        Assert.False(Enemy("LightEnemy").transformed);
     }
 
     [Fact]
@@ -214,7 +221,7 @@ public class JobTests
     [Fact]
     public void HostileEnemyChasesFacesStrikesAndHurtsOnlyThePlayer()
     {
-        Do("click StartGame", "touch Player LightZone", "wait 59");
+        Do("click StartGame", "touch Player DarkZone", "press SwitchWorld", "wait 59");
         var enemy = Enemy("DarkEnemy");
         Assert.Equal(6f, enemy.transform.position.x, 3);
         Assert.Equal(1, enemy.transform.localScale.x);

@@ -103,6 +103,7 @@ namespace UnityEngine
 
         // Runs the routine at once up to its first yield; the frames resume it after that.
         public void StartCoroutine(IEnumerator routine) => Engine.StartRoutine(this, routine);
+        public void StopAllCoroutines() => Engine.StopRoutines(this);
     }
 
     public class Collider2D : Behaviour { }
@@ -289,6 +290,9 @@ namespace UnityEngine
             var routine = new Routine { owner = owner, body = body, frame = Time.frameCount };
             if (Step(routine)) routines.Add(routine);
         }
+
+        // The owner's routines lose it, so the next frame drops them unresumed.
+        internal static void StopRoutines(MonoBehaviour owner) => routines.Where(r => r.owner == owner).ToList().ForEach(r => r.owner = null);
 
         // Resumes a routine whose wait is over; false once it has ended.
         static bool Step(Routine r)
