@@ -46,19 +46,19 @@ public class InvertScript : MonoBehaviour
             audioSource.clip = switchSound;
             audioSource.Play();
 
-            foreach (var o in enemies)
+            foreach (var enemy in enemies)
             {
                 // Cambiar el mundo de los enemigos según los que estamos y en cuál están
-                if (o != null) {
+                if (enemy != null) {
                     // Dark enemies follow the current world flag and light ones its opposite, and
                     // only while the player is in a zone of that type.
-                    if (o.isFromDarkWorld && gameObject.GetComponentInParent<PlayerController>().zoneDarkActivated == true)
+                    if (enemy.isFromDarkWorld && gameObject.GetComponentInParent<PlayerController>().zoneDarkActivated == true)
                     {
-                        o.TransformEnemy(isInAnotherWorld);
+                        enemy.TransformEnemy(isInAnotherWorld);
                     }
-                    if (!o.isFromDarkWorld && gameObject.GetComponentInParent<PlayerController>().zoneLightActivated == true)
+                    if (!enemy.isFromDarkWorld && gameObject.GetComponentInParent<PlayerController>().zoneLightActivated == true)
                     {
-                        o.TransformEnemy(!isInAnotherWorld);
+                        enemy.TransformEnemy(!isInAnotherWorld);
                     }
                 }
             }

@@ -20,11 +20,11 @@ public class ZoneTrigger : MonoBehaviour
                 // Convertimos sus enemigos si está en el mundo objetivo
                 if (!collider.gameObject.GetComponent<PlayerController>().invertObject.GetComponent<InvertScript>().isInAnotherWorld)
                 {
-                    foreach (var o in collider.gameObject.GetComponent<PlayerController>().invertObject.GetComponent<InvertScript>().enemies)
+                    foreach (var enemy in collider.gameObject.GetComponent<PlayerController>().invertObject.GetComponent<InvertScript>().enemies)
                     {
-                        if (o != null && o.isFromDarkWorld)
+                        if (enemy != null && enemy.isFromDarkWorld)
                         {
-                            o.TransformEnemy(true);
+                            enemy.TransformEnemy(true);
                         }
                     }
                 }
@@ -35,11 +35,11 @@ public class ZoneTrigger : MonoBehaviour
                 // Convertimos sus enemigos si está en el mundo objetivo
                 if (collider.gameObject.GetComponent<PlayerController>().invertObject.GetComponent<InvertScript>().isInAnotherWorld)
                 {
-                    foreach (var o in collider.gameObject.GetComponent<PlayerController>().invertObject.GetComponent<InvertScript>().enemies)
+                    foreach (var enemy in collider.gameObject.GetComponent<PlayerController>().invertObject.GetComponent<InvertScript>().enemies)
                     {
-                        if (o != null && !o.isFromDarkWorld)
+                        if (enemy != null && !enemy.isFromDarkWorld)
                         {
-                            o.TransformEnemy(true);
+                            enemy.TransformEnemy(true);
                         }
                     }
                 }
@@ -59,11 +59,11 @@ public class ZoneTrigger : MonoBehaviour
             collider.gameObject.GetComponent<PlayerController>().zoneLightActivated = false;
 
             // Volvemos a los enemigos al estado original
-            foreach (var o in collider.gameObject.GetComponent<PlayerController>().invertObject.GetComponent<InvertScript>().enemies)
+            foreach (var enemy in collider.gameObject.GetComponent<PlayerController>().invertObject.GetComponent<InvertScript>().enemies)
             {
-                if (o != null)
+                if (enemy != null)
                 {
-                    o.TransformEnemy(false);
+                    enemy.TransformEnemy(false);
                 }
             }
         }
