@@ -65,7 +65,7 @@ public class EnemyScript : MonoBehaviour
                 animator.SetBool("walking", false);
                 // Starts a new coroutine on every frame the enemy sits on the endpoint, so several
                 // waits can overlap during the pause.
-                StartCoroutine(WaitAndMove(new Vector3(originalPosition.x, originalPosition.y, originalPosition.z)));
+                StartCoroutine(WaitAndMove(originalPosition));
             }
 
             // Comprobamos si el enemigo ha llegado a su posición original, le cambiamos la escala y lo movemos a la posición objetivo para que ande en bucle
@@ -73,7 +73,7 @@ public class EnemyScript : MonoBehaviour
             {
                 GetComponentInChildren<SpriteRenderer>().transform.localScale = new Vector3(-1, 1, 1);
                 animator.SetBool("walking", false);
-                StartCoroutine(WaitAndMove(new Vector3(targetPosition.x, targetPosition.y, targetPosition.z)));
+                StartCoroutine(WaitAndMove(targetPosition));
             }
         }
         else
