@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 // The stand-in's state is static: one test at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// One test a job of shared/JOBS.md, each through the example's scenes and typed lines.
+// One test for each thing the game does, each through the example's scenes and typed lines.
 public class JobTests
 {
     readonly StringWriter log = new StringWriter();
